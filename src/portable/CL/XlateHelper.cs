@@ -1,0 +1,17 @@
+namespace LVXHELPERLib
+{
+	[global::System.Runtime.InteropServices.TypeIdentifierAttribute("66a5bf64-614f-4973-847c-e66252bc83f8", "LVXHELPERLib.UILANGUAGESHORTCUT")]
+	public enum UILANGUAGESHORTCUT
+	{
+		UILANGUAGE_SHORTCUT_FALSE,
+		UILANGUAGE_SHORTCUT_TRUE
+	}
+
+	[global::System.Runtime.InteropServices.TypeIdentifierAttribute("66a5bf64-614f-4973-847c-e66252bc83f8", "LVXHELPERLib.UILANGUAGETYPE")]
+	public enum UILANGUAGETYPE
+	{
+		UILANGUAGE_LANGUAGE_ONLY,
+		UILANGUAGE_LANGUAGE_FROM,
+		UILANGUAGE_LANGUAGE_TO
+	}
+}
