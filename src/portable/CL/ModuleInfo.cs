@@ -1,0 +1,9 @@
+namespace DalleTia.Interfaces
+{
+    /// <summary>
+    /// エクステンションモジュール情報
+    /// </summary>
+    public class ModuleInfo
+    {
+    }
+}
