@@ -36,15 +36,15 @@ namespace CommonLibrary
         private const string fStatusRegistryKey = @"Software\DalleTia_Corp\" + PRODUCTID + @"\Chrome";
 
         // 環境設定データ保存用サブキー内でのエンジンペアのサブキー名
-        private const string fEngiePairName = "EnginePair";
+        private const string fEnginePairName = "EnginePair";
         // 環境設定データ保存用サブキー内でのソースエンジンのサブキー名
-        private const string fEngieSourceName = "EngineSource";
+        private const string fEngineSourceName = "EngineSource";
         // 環境設定データ保存用サブキー内でのターゲットエンジンのサブキー名
-        private const string fEngieTargetName = "EngineTarget";
+        private const string fEngineTargetName = "EngineTarget";
         // 環境設定データ保存用サブキー内での文体のサブキー名
-        private const string fEngieStyleName = "EngineStyle";
+        private const string fEngineStyleName = "EngineStyle";
         // 環境設定データ保存用サブキー内でのポピュップ翻訳のサブキー名
-        private const string fExtentionPopupName = "PopupSearch";
+        private const string fExtensionPopupName = "PopupSearch";
 
         // 構成定義データ保存用サブキー
         private const string CHROME_NATIVEMESSAGINGHOSTS = @"Software\Google\Chrome\NativeMessagingHosts";
@@ -180,7 +180,7 @@ namespace CommonLibrary
                     int uTargetLangNum = 0;
 
                     // UI表示用文字列へ変換結果の格納数　「enginePairs」
-                    int uEnginePiarNum = 0;
+                    int uEnginePairNum = 0;
 
                     // Uインターフェイス向け言語文字列
                     fSourceLanguagesUI = Array.CreateInstance(typeof(String), fSourceLanguages.Length);
@@ -217,8 +217,8 @@ namespace CommonLibrary
                             fXlateHelper.GetUILanguagePair(
                                 pair,
                                 LVXHELPERLib.UILANGUAGESHORTCUT.UILANGUAGE_SHORTCUT_FALSE),
-                            uEnginePiarNum);
-                        ++uEnginePiarNum;
+                            uEnginePairNum);
+                        ++uEnginePairNum;
                     }
 #endregion
 
@@ -376,16 +376,16 @@ namespace CommonLibrary
                 RegistryKey rKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(subKeys, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
                
                 // read engine pair setting
-                fEnginePair = (string)rKey.GetValue(fEngiePairName, fEnginePair);
+                fEnginePair = (string)rKey.GetValue(fEnginePairName, fEnginePair);
 
                 // read source engine setting
-                fSourceLanguage = (string)rKey.GetValue(fEngieSourceName, fSourceLanguage);
+                fSourceLanguage = (string)rKey.GetValue(fEngineSourceName, fSourceLanguage);
 
                 // read target engine setting
-                fTargetLanguage = (string)rKey.GetValue(fEngieTargetName, fTargetLanguage);
+                fTargetLanguage = (string)rKey.GetValue(fEngineTargetName, fTargetLanguage);
 
                 // read engine style setting
-                fEngineStyle = (string)rKey.GetValue(fEngieStyleName, fEngineStyle);
+                fEngineStyle = (string)rKey.GetValue(fEngineStyleName, fEngineStyle);
 
                 rKey.Close();
             }
@@ -409,16 +409,16 @@ namespace CommonLibrary
 
 
                 // save engine pair setting
-                rKey.SetValue(fEngiePairName, fEnginePair);
+                rKey.SetValue(fEnginePairName, fEnginePair);
             
                 // save source engine setting
-                rKey.SetValue(fEngieSourceName, fSourceLanguage);
+                rKey.SetValue(fEngineSourceName, fSourceLanguage);
 
                 // save target engine setting
-                rKey.SetValue(fEngieTargetName, fTargetLanguage);
+                rKey.SetValue(fEngineTargetName, fTargetLanguage);
 
                 // save engine style setting
-                rKey.SetValue(fEngieStyleName, fEngineStyle);
+                rKey.SetValue(fEngineStyleName, fEngineStyle);
 
                 rKey.Close();
             }
