@@ -223,7 +223,7 @@ namespace CommonLibrary
 #endregion
 
                     // エンジンが使用可能か確認
-                    if (false == (fXlateHelper.IsEngineAvailable(fEnginePair) != 0))
+                    if (fXlateHelper.IsEngineAvailable(fEnginePair) == 0)
                     {
                         bool found = false;
 
@@ -288,7 +288,7 @@ namespace CommonLibrary
                     
 
                     // エンジンが使用可能か確認
-                    if (false == (fXlateHelper.IsEngineAvailable(fEnginePair) != 0))
+                    if (fXlateHelper.IsEngineAvailable(fEnginePair) == 0)
                     {
                         // 使用可能なエンジンを探す
                         foreach (String engpair in fEnginePairs)
@@ -333,7 +333,7 @@ namespace CommonLibrary
         {
             try
             {
-                if (!(fXlateHelper.IsEngineAvailable(fEnginePair) != 0))
+                if (fXlateHelper.IsEngineAvailable(fEnginePair) == 0)
                 {
                     fEngineStyles = Array.CreateInstance(typeof(String), 0);
                     fEngineStylesUI = Array.CreateInstance(typeof(String), 0);
@@ -343,7 +343,7 @@ namespace CommonLibrary
                     fEngineStyles = fXlateHelper.GetPrefsNames(fEnginePair);
                     fEngineStylesUI = fXlateHelper.GetUIPrefsNames2(fEnginePair, fEngineStyles);
                     
-                    if (true == (fEngineStyle == ""))
+                    if (fEngineStyle == "")
                     {
                         fEngineStyle = (String)fEngineStyles.GetValue(0);
                     }
@@ -909,7 +909,7 @@ namespace CommonLibrary
             bool bCancel;
             try
             {
-                bCancel = (fVBAHelper.bCancel == 0) ? true : false;
+                bCancel = fVBAHelper.bCancel == 0;
             }
             catch
             {
